@@ -55,7 +55,7 @@ namespace Plugin
         {
             Log.Logger = new LoggerConfiguration()
                          .Enrich.WithProperty(nameof(ProjectName), ProjectName)
-                         .Enrich.WithProperty("SourceName", "plugin")
+                         .Enrich.WithProperty(nameof(SourceName), SourceName)
                          .Enrich.WithProperty(nameof(ReleaseVersion), ReleaseVersion)
                          .Enrich.WithProperty(nameof(ReleaseType), ReleaseType)
                          .WriteTo.Sentry(
@@ -73,7 +73,7 @@ namespace Plugin
                                              item.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
                                              item.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
                                              item.DefaultTags.Add(nameof(ProjectName), ProjectName);
-                                             item.DefaultTags.Add("SourceName", "plugin");
+                                             item.DefaultTags.Add(nameof(SourceName), SourceName);
                                              item.DefaultTags.Add(nameof(ReleaseVersion), ReleaseVersion);
                                              item.DefaultTags.Add(nameof(ReleaseType), ReleaseType);
                                              AddIikoTags(item);
