@@ -59,24 +59,24 @@ namespace Plugin
                          .Enrich.WithProperty(nameof(ReleaseVersion), ReleaseVersion)
                          .Enrich.WithProperty(nameof(ReleaseType), ReleaseType)
                          .WriteTo.Sentry(
-                                         item =>
+                                         options =>
                                          {
-                                             item.Dsn = SentryDsn;
+                                             options.Dsn = SentryDsn;
                                              // Default personal data is sent along with events.
-                                             item.SendDefaultPii = true;
-                                             item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
-                                             item.MaxBreadcrumbs = 100;
-                                             item.Environment = ReleaseType;
-                                             item.Release = ReleaseVersion;
+                                             options.SendDefaultPii = true;
+                                             options.StackTraceMode = Sentry.StackTraceMode.Enhanced;
+                                             options.MaxBreadcrumbs = 100;
+                                             options.Environment = ReleaseType;
+                                             options.Release = ReleaseVersion;
                                              // Information and above become breadcrumbs; only
                                              // Warning and above are sent as Sentry events.
-                                             item.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
-                                             item.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
-                                             item.DefaultTags.Add(nameof(ProjectName), ProjectName);
-                                             item.DefaultTags.Add(nameof(SourceName), SourceName);
-                                             item.DefaultTags.Add(nameof(ReleaseVersion), ReleaseVersion);
-                                             item.DefaultTags.Add(nameof(ReleaseType), ReleaseType);
-                                             AddIikoTags(item);
+                                             options.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
+                                             options.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
+                                             options.DefaultTags.Add(nameof(ProjectName), ProjectName);
+                                             options.DefaultTags.Add(nameof(SourceName), SourceName);
+                                             options.DefaultTags.Add(nameof(ReleaseVersion), ReleaseVersion);
+                                             options.DefaultTags.Add(nameof(ReleaseType), ReleaseType);
+                                             AddIikoTags(options);
                                          })
                          .WriteTo.IikoSink()
                          .CreateLogger();
@@ -85,15 +85,15 @@ namespace Plugin
         /// <summary>
         /// Adding an existing key to DefaultTags throws, so each tag name may be added only once.
         /// </summary>
-        private static void AddIikoTags(SentrySerilogOptions item)
+        private static void AddIikoTags(SentrySerilogOptions options)
         {
             var hostTerminal = PluginContext.Operations.GetHostTerminal();
-            item.DefaultTags.Add("TerminalId", hostTerminal.Id.ToString());
-            item.DefaultTags.Add("TerminalName", hostTerminal.Name);
+            options.DefaultTags.Add("TerminalId", hostTerminal.Id.ToString());
+            options.DefaultTags.Add("TerminalName", hostTerminal.Name);
 
             var hostRestaurant = PluginContext.Operations.GetHostRestaurant();
-            item.DefaultTags.Add("RestaurantName", hostRestaurant.Name);
-            item.DefaultTags.Add("DepartmentCode", hostRestaurant.DepartmentCode);
+            options.DefaultTags.Add("RestaurantName", hostRestaurant.Name);
+            options.DefaultTags.Add("DepartmentCode", hostRestaurant.DepartmentCode);
         }
 
         public void Dispose()
